@@ -376,12 +376,13 @@ namespace SPBSecConsole
         private void DeleteEntity(SPBObject entity2)
         {
             // Removes the selected node, not the node of the argument, so the caller must leave
-            // the deleted certificate selected. TreeNodeCollection.Remove detaches a node from its
-            // own parent, so calling it on the root collection works at any depth.
+            // the deleted certificate selected. Each node is detached with its own Remove(), which
+            // works at any depth; TreeNodeCollection.Remove on the root collection leaves a nested
+            // node in place under Mono.
             TreeNode nParent = tvCertificates.SelectedNode.Parent;
             TreeNode nSelected = tvCertificates.SelectedNode;
             
-            tvCertificates.Nodes.Remove(nSelected);
+            nSelected.Remove();
 
             // Deleta namespace se não houver mais certificados ou chaves
             if ((nParent != null) && (nParent.Nodes.Count == 0))
@@ -391,12 +392,12 @@ namespace SPBSecConsole
                 nSelected = nParent;
                 nParent = nSelected.Parent;
 
-                tvCertificates.Nodes.Remove(nSelected);
+                nSelected.Remove();
 
                 // Deleta domínio se não houver mais certificados ou chaves
                 if ((nParent != null) && (nParent.Nodes.Count == 0))
                 {
-                    tvCertificates.Nodes.Remove(nParent);
+                    nParent.Remove();
                 }
             }
         }
@@ -1334,7 +1335,7 @@ namespace SPBSecConsole
                         HSMDinamo.Instance.DeleteObject(key, true);
                         var no = tvCertificates.Nodes.Find(key.ObjName, true);
                         if (no.Length > 0)
-                            tvCertificates.Nodes.Remove(no[0]);
+                            no[0].Remove();
                     }
                 }
             }

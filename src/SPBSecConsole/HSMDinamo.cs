@@ -215,9 +215,8 @@ namespace SPBSecConsole
 
                     if (OnUpdateProgress != null)
                     {
-                        // Integer division: counter / totalObjeto is 0 until the last object, then
-                        // 1. For example 3/10 gives 0.
-                        OnUpdateProgress(counter / totalObjeto);
+                        // Progress as a percentage, as DeleteDomain reports it: 3 of 10 gives 30.
+                        OnUpdateProgress((100 * counter) / totalObjeto);
                     }
 
                     keyTipo = api.GetKeyAlgId(_objName);
@@ -513,11 +512,16 @@ namespace SPBSecConsole
             this.UpdateEventTime();
         }
 
-        /// <summary>
-        /// Does not call the module; it only refreshes the event timestamp.
-        /// </summary>
         public void BlockUser(SPBUser item)
         {
+            try
+            {
+                api.BlockUser(item.UserName, item.IsBlocked);
+            }
+            catch (DinamoException exc)
+            {
+                this.TrataErro(exc.ErrorCode, exc.Function, exc.Message);
+            }
             this.UpdateEventTime();
         }
 

@@ -489,6 +489,7 @@ namespace SPBSecConsole
                    origem,
                    destino,
                    pSPB, true, false);
+                isBinary = cmbEncoding.SelectedIndex == 2;
                 switch (cmbEncoding.SelectedIndex)
                 {
                     case 0:

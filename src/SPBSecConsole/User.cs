@@ -108,11 +108,9 @@ namespace SPBSecConsole
             currentUser = null;
             if (lvUsuario.SelectedItems.Count > 0)
             {
-                if (!txtUser.Enabled)
-                {
-                    ControlEnableFields(true); 
-                }
                 currentUser = lvUsuario.SelectedItems[0].Tag as SPBUser;
+                // Recomputed for each selection: the trust lists are enabled only for the logged-in user.
+                ControlEnableFields(true);
 
                 txtUser.Text = currentUser.UserName;
                 chkOperator.Checked = currentUser.IsOperator;
