@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -11,25 +10,7 @@ namespace SPBSecConsole.Tests
     /// <summary>The Certificate screen with its import, move, copy and purge dialogs, driven through its handlers over the stand-in HSM.</summary>
     public class CertificateImportTests
     {
-        static Exception late;
-
-        /// <summary>Answers after the harness's timer tick returns: Mono does not tick again meanwhile, so windows the answer opens would wait.</summary>
-        static void Answer(Action<Form> handler)
-        {
-            Ui.Answer(f => f.BeginInvoke((Action)(() =>
-            {
-                try { handler(f); }
-                catch (Exception ex) { late = late ?? ex; f.DialogResult = DialogResult.Cancel; }
-            })));
-        }
-
-        /// <summary>Calls a handler of the screen and rethrows what an Answer met.</summary>
-        static void Call(Certificate screen, string method)
-        {
-            late = null;
-            Ui.Call(screen, method, null, EventArgs.Empty);
-            if (late != null) ExceptionDispatchInfo.Capture(late).Throw();
-        }
+        static void Call(Certificate screen, string method) => Ui.Call(screen, method, null, EventArgs.Empty);
 
         static Certificate Open()
         {
@@ -94,7 +75,7 @@ namespace SPBSecConsole.Tests
                 Certificate screen = Open();
                 Select(screen, Tree(screen).Nodes[Certificate.KEYS]);
                 Ui.AnswerFile(cer);
-                Answer(f => ChooseDomain(f, "SPB01"));
+                Ui.Answer(f => ChooseDomain(f, "SPB01"));
                 Call(screen, "tsmiImportCertificate_Click");
 
                 SPBObject spb = Certs(screen, "SPB01").Single();
@@ -124,7 +105,7 @@ namespace SPBSecConsole.Tests
             {
                 Certificate screen = Open();
                 Select(screen, CertNode(screen, "D1", item));
-                Answer(f =>
+                Ui.Answer(f =>
                 {
                     // The same domain is refused and the dialog stays open.
                     ChooseDomain(f, "D1");
@@ -137,7 +118,7 @@ namespace SPBSecConsole.Tests
                 Assert.Equal(item.SN, Certs(screen, "D2").Single().SN);
 
                 Select(screen, CertNode(screen, "D1", item));
-                Answer(f => ChooseDomain(f, Certificate.CDOMAIN));
+                Ui.Answer(f => ChooseDomain(f, Certificate.CDOMAIN));
                 Call(screen, "tsmiMoveDomain_Click");
                 Assert.Null(Tree(screen).Nodes["D1"]);
                 Assert.Equal(item.SN, Certs(screen, Certificate.CDOMAIN).Single().SN);
@@ -163,7 +144,7 @@ namespace SPBSecConsole.Tests
             {
                 Certificate screen = Open();
                 Select(screen, Tree(screen).Nodes[Certificate.KEYS]);
-                Answer(f =>
+                Ui.Answer(f =>
                 {
                     Ui.AnswerFile(zip);
                     Ui.Click(f, "btnFile");
@@ -189,13 +170,10 @@ namespace SPBSecConsole.Tests
             string zip = Temp(".zip");
             Ui.Run(() =>
             {
-                // Disposed here: finalized at unload, Mono lays out the date picker after its font is gone.
-                var dialogs = new System.Collections.Generic.List<Form>();
                 Certificate screen = Open();
                 Select(screen, Tree(screen).Nodes["OLD"]);
-                Answer(f =>
+                Ui.Answer(f =>
                 {
-                    dialogs.Add(f);
                     Ui.Find<CheckBox>(f, "chkExport").Checked = true;
                     Ui.Click(f, "btnOk");
                 });
@@ -209,9 +187,8 @@ namespace SPBSecConsole.Tests
                 Assert.Single(Stored("OLD"));
 
                 Select(screen, Tree(screen).Nodes["OLD2"]);
-                Answer(f => { dialogs.Add(f); Ui.Click(f, "btnOk"); });
+                Ui.Answer(f => Ui.Click(f, "btnOk"));
                 Call(screen, "tsmiPurgeCertificates_Click");
-                dialogs.ForEach(f => f.Dispose());
                 Assert.Equal("Expurgo de 1 certificados concluído. ", Ui.Messages.Last());
                 Assert.Null(Tree(screen).Nodes["OLD2"]);
                 Assert.Empty(Stored("OLD2"));
@@ -231,7 +208,7 @@ namespace SPBSecConsole.Tests
                 Certificate screen = Open();
                 Select(screen, Tree(screen).Nodes[Certificate.KEYS]);
                 Ui.AnswerFile(pfx);
-                Answer(f =>
+                Ui.Answer(f =>
                 {
                     // A wrong password: the HSM's error, the dialog stays.
                     Ui.Find<TextBox>(f, "txtPassword").Text = "errada";

@@ -24,12 +24,6 @@ namespace SPBSecConsole.Tests
             Ui.Call(screen, "lvUsuario_SelectedIndexChanged", null, EventArgs.Empty);
         }
 
-        /// <summary>Clicks once the answer handler has returned, so the message box the click opens gets answered too.</summary>
-        static void ClickLater(Form dialog, string button)
-        {
-            dialog.BeginInvoke(new Action(() => Ui.Click(dialog, button)));
-        }
-
         static void TypePassword(Form dialog, string password, string confirmation)
         {
             Ui.Find<TextBox>(dialog, "txtPassword").Text = password;
@@ -65,7 +59,7 @@ namespace SPBSecConsole.Tests
                 Ui.Answer(f =>
                 {
                     TypePassword(f, "abc12345", "abc12345");
-                    ClickLater(f, "btnOk");
+                    Ui.Click(f, "btnOk");
                 });
                 Ui.Call(screen, "btnSave_Click", null, EventArgs.Empty);
                 Assert.Equal("Usuário joao incluído.", Ui.Messages.Last());
@@ -128,7 +122,7 @@ namespace SPBSecConsole.Tests
                 Ui.Answer(f =>
                 {
                     TypePassword(f, "nova4567", "nova4567");
-                    ClickLater(f, "btnOk");
+                    Ui.Click(f, "btnOk");
                 });
                 Ui.Call(screen, "btnPassword_Click", null, EventArgs.Empty);
                 Assert.Equal("Senha do usuário operador alterada.", Ui.Messages.Last());
@@ -174,7 +168,7 @@ namespace SPBSecConsole.Tests
                 {
                     Ui.Find<RadioButton>(f, "rbEvent").Checked = true;
                     Ui.Find<TextBox>(f, "txtSeed").Text = seed;
-                    ClickLater(f, "btnOk");
+                    Ui.Click(f, "btnOk");
                 });
                 Ui.Call(screen, "btn2Fator_Click", null, EventArgs.Empty);
                 Assert.Equal("Token de evento atribuído ao usuário ana.", Ui.Messages.Last());
