@@ -153,7 +153,7 @@ namespace SPBSecConsole
 
         private void UpdateProgress(int progress)
         {
-            tspbProgress.Value = Math.Max(0, Math.Min(100, progress));
+            tspbProgress.Value = progress;
         }
 
         private void CompleteProgress()

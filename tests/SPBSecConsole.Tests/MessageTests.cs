@@ -51,6 +51,11 @@ namespace SPBSecConsole.Tests
                 text.Text = "";
                 Ui.Call(msg, "btnDecrypt_Click", null, EventArgs.Empty);
                 Assert.Equal("Olá, transferência SPB", text.Text);
+                // Decoded as hex, the box counts its bytes, not its characters.
+                text.Text = "";
+                Ui.Find<ComboBox>(msg, "cmbEncoding").SelectedIndex = 2;
+                Ui.Call(msg, "btnDecrypt_Click", null, EventArgs.Empty);
+                Assert.Equal("N. de Bytes: 44", Ui.Find<TextBox>(msg, "txtSizeEncrypt").Text);
                 Assert.Empty(Ui.Messages);
             });
         }

@@ -199,6 +199,7 @@ namespace SPBSecConsole.Tests
                 Assert.Equal("operador", Assert.Single(HSMDinamo.Instance.LoadUserTrusterNamespace("ana")).UserName);
 
                 var trustees = Ui.Find<ListBox>(screen, "lstTrustees");
+                Assert.True(trustees.Enabled);
                 trustees.SelectedIndex = 0;
                 Ui.Call(screen, "btnRemovePermission_Click", null, EventArgs.Empty);
                 Assert.Empty(HSMDinamo.Instance.LoadUserTrusteeNamespace("operador"));
