@@ -86,12 +86,11 @@ namespace SPBSecConsole
                     if (sfDialog.ShowDialog(this) != DialogResult.OK)
                         return;
 
-                    // PEM: base64 in lines of 64 characters between the PKCS#10 markers.
-                    String base64 = Convert.ToBase64String(csr);
-                    StringBuilder pem = new StringBuilder("-----BEGIN CERTIFICATE REQUEST-----\n");
-                    for (int i = 0; i < base64.Length; i += 64)
-                        pem.Append(base64, i, Math.Min(64, base64.Length - i)).Append('\n');
-                    pem.Append("-----END CERTIFICATE REQUEST-----\n");
+                    // PEM, as the certificate export writes it.
+                    StringBuilder pem = new StringBuilder();
+                    pem.AppendLine("-----BEGIN CERTIFICATE REQUEST-----");
+                    pem.AppendLine(Convert.ToBase64String(csr, Base64FormattingOptions.InsertLineBreaks));
+                    pem.AppendLine("-----END CERTIFICATE REQUEST-----");
                     File.WriteAllText(sfDialog.FileName, pem.ToString());
 
                     MessageBox.Show(String.Format("Requisição gravada em {0}.", sfDialog.FileName), "Sucesso", MessageBoxButtons.OK, MessageBoxIcon.Information);
