@@ -31,7 +31,13 @@ namespace SPBSecConsole.Tests
             string key = Hsm_.SPBGenerateKey("ABCD1234", "", true);
             SPBObject withKey = Import(key, "ABCD1234", "");
             Import(null, "WXYZ5678", "DOM");
+            var progress = new System.Collections.Generic.List<int>();
+            UpdateProgressHandler onProgress = p => progress.Add(p);
+            Hsm_.OnUpdateProgress += onProgress;
             Reload();
+            Hsm_.OnUpdateProgress -= onProgress;
+            // Progress is a percentage of the objects listed (key, 2 certificates, 2 maps).
+            Assert.Equal(new[] { 20, 40, 60, 80, 100 }, progress);
 
             RSAKey rsa = Assert.Single(Hsm_.CollectionKeys);
             Assert.Equal(key, rsa.ObjName);
