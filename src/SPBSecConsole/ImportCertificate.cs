@@ -129,19 +129,21 @@ namespace SPBSecConsole
         }
 
         /// <summary>
-        /// Lists Domains (always with Certificate.CDOMAIN) and selects domain, CDOMAIN when empty.
-        /// A domain not listed can be typed.
+        /// Lists Domains (always with the domain given and Certificate.CDOMAIN) and selects domain,
+        /// CDOMAIN when empty. A domain not listed can be typed.
         /// </summary>
         internal static void FillDomains(ComboBox combo, ICollection<String> domains, String domain)
         {
+            domain = String.IsNullOrEmpty(domain) ? Certificate.CDOMAIN : domain;
             combo.Items.Clear();
             if (domains != null)
                 foreach (var item in domains)
                     combo.Items.Add(item);
-            if (!combo.Items.Contains(Certificate.CDOMAIN))
-                combo.Items.Add(Certificate.CDOMAIN);
+            foreach (var item in new String[] { domain, Certificate.CDOMAIN })
+                if (!combo.Items.Contains(item))
+                    combo.Items.Add(item);
 
-            combo.Text = String.IsNullOrEmpty(domain) ? Certificate.CDOMAIN : domain;
+            combo.Text = domain;
         }
 
         /// <summary>

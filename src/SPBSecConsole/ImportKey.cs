@@ -45,15 +45,7 @@ namespace SPBSecConsole
         {
             txtFile.Text = FileName;
             txtISPB.Text = ISPB;
-            String domain = String.IsNullOrEmpty(Domain) ? Certificate.CDOMAIN : Domain;
-            if (Domains != null)
-            {
-                foreach (String item in Domains)
-                    cmbDomain.Items.Add(item);
-            }
-            if (!cmbDomain.Items.Contains(domain))
-                cmbDomain.Items.Add(domain);
-            cmbDomain.Text = domain;
+            ImportCertificate.FillDomains(cmbDomain, Domains, Domain);
         }
 
         private void btnOk_Click(object sender, EventArgs e)
@@ -64,9 +56,7 @@ namespace SPBSecConsole
                 MessageBox.Show("Informe o ISPB com 8 caracteres.", "Importa Chave", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            String domain = cmbDomain.Text.Trim();
-            if (domain == Certificate.CDOMAIN)
-                domain = "";
+            String domain = ImportCertificate.GetDomain(cmbDomain);
 
             try
             {

@@ -49,15 +49,7 @@ namespace SPBSecConsole
         private void NewKey_Load(object sender, EventArgs e)
         {
             txtISPB.Text = ISPB;
-            String domain = String.IsNullOrEmpty(Domain) ? Certificate.CDOMAIN : Domain;
-            if (Domains != null)
-            {
-                foreach (String item in Domains)
-                    cmbDomain.Items.Add(item);
-            }
-            if (!cmbDomain.Items.Contains(domain))
-                cmbDomain.Items.Add(domain);
-            cmbDomain.Text = domain;
+            ImportCertificate.FillDomains(cmbDomain, Domains, Domain);
         }
 
         private void btnOk_Click(object sender, EventArgs e)
@@ -68,10 +60,7 @@ namespace SPBSecConsole
                 MessageBox.Show("Informe o ISPB com 8 caracteres.", "Nova Chave", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            // The no-domain entry generates a key with an empty domain.
-            String domain = cmbDomain.Text.Trim();
-            if (domain == Certificate.CDOMAIN)
-                domain = "";
+            String domain = ImportCertificate.GetDomain(cmbDomain);
 
             try
             {
