@@ -5,8 +5,9 @@ using System.Windows.Forms;
 namespace SPBSecConsole
 {
     /// <summary>
-    /// Exports KeyId, protected by a secret typed twice, to FileName: with CertId as PKCS#12 (key
-    /// and certificate), otherwise as an encrypted PKCS#8 key.
+    /// Exports KeyId, protected by a secret typed twice, to FileName: with CertId and a .pfx or .p12
+    /// FileName (Exporta Chave/Certificado) as PKCS#12 (key and certificate), otherwise (Exporta
+    /// Chave, from a key or a certificate) as an encrypted PKCS#8 key.
     /// </summary>
     public class ExportKey : Form
     {
@@ -45,7 +46,8 @@ namespace SPBSecConsole
 
             try
             {
-                byte[] envelope = String.IsNullOrEmpty(CertId)
+                string ext = Path.GetExtension(FileName).ToLowerInvariant();
+                byte[] envelope = String.IsNullOrEmpty(CertId) || (ext != ".pfx" && ext != ".p12")
                     ? HSMDinamo.Instance.PKCS8ExportKey(KeyId, txtSecret.Text)
                     : HSMDinamo.Instance.PKCS12ExportKey(KeyId, CertId, txtSecret.Text);
                 File.WriteAllBytes(FileName, envelope);

@@ -184,15 +184,20 @@ namespace SPBSecConsole.Tests
             cert.LoadX509Certificate(TestCa.Sign(csr, DateTime.Now, DateTime.Now.AddDays(365)));
             HSMDinamo.Instance.SPBImportCertificate(null, "SPB", cert, false);
             string file = Temp(".pfx");
-            Ui.Run(() =>
-            {
-                Certificate screen = Open();
-                TreeNode node = Tree(screen).Nodes["SPB"].Nodes["33333333"].Nodes.Cast<TreeNode>().Single();
-                Select(screen, node);
-                Ui.AnswerFile(file);
-                Ui.Answer(f => TypeSecret(f, "segredo2"));
-                Ui.Call(screen, "tsmiExportKeyCertificate_Click", null, EventArgs.Empty);
-            });
+            string keyFile = Temp(".key");
+            // From the same certificate node, "Exporta Chave" writes the PKCS#8 key alone (each on a
+            // new screen, as the harness answers a reused file dialog once).
+            foreach (var export in new[] { Tuple.Create("tsmiExportKeyCertificate_Click", file), Tuple.Create("tsmiExportKey_Click", keyFile) })
+                Ui.Run(() =>
+                {
+                    Certificate screen = Open();
+                    TreeNode node = Tree(screen).Nodes["SPB"].Nodes["33333333"].Nodes.Cast<TreeNode>().Single();
+                    Select(screen, node);
+                    Ui.AnswerFile(export.Item2);
+                    Ui.Answer(f => TypeSecret(f, "segredo2"));
+                    Ui.Call(screen, export.Item1, null, EventArgs.Empty);
+                });
+            Assert.NotNull(PrivateKeyFactory.DecryptKey("segredo2".ToCharArray(), File.ReadAllBytes(keyFile)));
 
             var store = new Pkcs12StoreBuilder().Build();
             using (var stream = File.OpenRead(file)) store.Load(stream, "segredo2".ToCharArray());
