@@ -1623,7 +1623,7 @@ namespace SPBSecConsole
 
             byte[] certificateBytes = spb.Certificate;
             ImportCertificate frmImportCertificate = new ImportCertificate();
-            frmImportCertificate.Domains = GetDomains(tvCertificates.SelectedNode);
+            frmImportCertificate.Domains = GetDomains(tvCertificates.SelectedNode.Parent);
             frmImportCertificate.Namespace = GetNamespace(tvCertificates.SelectedNode);
             frmImportCertificate.Domain = spb.Domain;
             frmImportCertificate.CertificateV = certificateBytes;
@@ -1642,7 +1642,7 @@ namespace SPBSecConsole
 
             byte[] certificateBytes = spb.Certificate;
             ImportCertificate frmImportCertificate = new ImportCertificate();
-            frmImportCertificate.Domains = GetDomains(tNode);
+            frmImportCertificate.Domains = GetDomains(tNode.Parent);
             frmImportCertificate.Namespace = GetNamespace(tNode);
             frmImportCertificate.Domain = spb.Domain;
             frmImportCertificate.CertificateV = certificateBytes;

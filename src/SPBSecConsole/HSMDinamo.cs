@@ -200,8 +200,8 @@ namespace SPBSecConsole
                 SPBObject obj = null;
                 RSAKey objKey = null;
 
-                // Assigned before the loop, so a failure partway leaves partly filled lists rather
-                // than null.
+                // Assigned before the loop; a failure partway sets both back to null, so the next
+                // read loads again.
                 _collectionKeys = new List<RSAKey>();                
                 _collectionSPB = new List<SPBObject>();
 
@@ -323,6 +323,8 @@ namespace SPBSecConsole
             }
             catch (DinamoException exc)
             {
+                _collectionKeys = null;
+                _collectionSPB = null;
                 if (OnCompleteProgress != null)
                 {
                     OnCompleteProgress();
@@ -331,6 +333,12 @@ namespace SPBSecConsole
                 // TrataErro always throws, so the duplicate pruning and the completion event below
                 // are skipped on this path.
                 TrataErro(exc.ErrorCode, exc.Function, exc.Message);
+            }
+            catch (Exception)
+            {
+                _collectionKeys = null;
+                _collectionSPB = null;
+                throw;
             }
 
             // For each active certificate, removes one inactive entry with the same serial number
@@ -942,10 +950,10 @@ namespace SPBSecConsole
         public ICollection<string> LoadIPFilter()
         {
             List<string> filters = new List<string>();
+            GCHandle gch = GCHandle.Alloc(filters);
             try
             {
-                // The handle is never freed, so the list stays pinned as a GC root after the call.
-                IntPtr pstPtr = (IntPtr)GCHandle.Alloc(filters);
+                IntPtr pstPtr = (IntPtr)gch;
 
                 api.IPFilterOptList(IpsCallBack, pstPtr);
 
@@ -958,6 +966,10 @@ namespace SPBSecConsole
                 }
 
                 this.TrataErro(exc.ErrorCode, exc.Function, exc.Message);
+            }
+            finally
+            {
+                gch.Free();
             }
             return filters;
         }

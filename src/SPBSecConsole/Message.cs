@@ -122,7 +122,7 @@ namespace SPBSecConsole
             txtResult.Text = "";
             txtMessage.Text = "";
             cmbDestination.SelectedIndex = -1;
-            cmbOrigin.SelectedIndex = 0;
+            if (cmbOrigin.Items.Count > 0) cmbOrigin.SelectedIndex = 0;
         }
         /// <summary>
         /// Needs strictly more than 588 bytes of hex in txtResult, and only the first 588 go to the
@@ -432,8 +432,9 @@ namespace SPBSecConsole
                 MessageBox.Show(string.Format("{0} - {1}:{2}",
                     ex.ErrorCode, ex.Function, ex.Message),
                     "Erro de rede", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                FrmMain frmMain = (FrmMain)MdiParent;
                 Close();
-                ((FrmMain)MdiParent).OnNetworkError();
+                frmMain.OnNetworkError();
             }
             catch (Exception ex)
             {
@@ -607,7 +608,7 @@ namespace SPBSecConsole
             {
                 if (!item.IsError) cmbDestination.Items.Add(new ComboboxItem(item.EntityCapitalize, item));
             }
-            if (certificadosDestino.Count > 0) cmbDestination.SelectedIndex = 0;
+            if (cmbDestination.Items.Count > 0) cmbDestination.SelectedIndex = 0;
             cmbDestination.Sorted = true;
             txtMessage_TextChanged(sender, null);
             cmbDestination.Enabled = cmbDestination.Items.Count > 1;

@@ -41,21 +41,21 @@ namespace SPBSecConsole
             }
 
             // Verifica se existe chaveprivada no certificado
-            if (tx.Level == 1 + IsNSEnabled && VerifyPrivateKey(tx.Nodes))
+            if (tx.Level == 1 + IsNSEnabled && VerifyPrivateKey(tx.Nodes) && !VerifyPrivateKey(ty.Nodes))
             {
                 return -1;
             }
 
             // Verifica se existe chaveprivada no certificado
-            if (tx.Level == 1 + IsNSEnabled && VerifyPrivateKey(ty.Nodes))
+            if (tx.Level == 1 + IsNSEnabled && VerifyPrivateKey(ty.Nodes) && !VerifyPrivateKey(tx.Nodes))
             {
                 return 1;
             }
 
             // Quando estiver ativo, posiciona na tela no topo da lista
-            if (tx.Level == 2 + IsNSEnabled && ((SPBObject)tx.Tag).IsActive)
+            if (tx.Level == 2 + IsNSEnabled && ((SPBObject)tx.Tag).IsActive != ((SPBObject)ty.Tag).IsActive)
             {
-                return -1;
+                return ((SPBObject)tx.Tag).IsActive ? -1 : 1;
             }
 
             //Retorno da comparação dos textos

@@ -42,7 +42,9 @@ namespace SPBSecConsole
         {
             try
             {
-                // With no selection or the placeholder, the typed name in txtUser is used instead.
+                // With no selection or the placeholder, the typed name in txtUser is used instead; a
+                // name typed in the list is taken there.
+                if (cmbUsers.Visible && !cmbUsers.Text.Equals(cmbUsers.SelectedItem)) txtUser.Text = cmbUsers.Text;
                 if (cmbUsers.SelectedIndex >= 0 && !SEL_USER.Equals(cmbUsers.SelectedItem))
                 {
                     // All four flags are sent, unchecked ones as false.

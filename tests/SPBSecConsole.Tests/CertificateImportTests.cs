@@ -118,13 +118,41 @@ namespace SPBSecConsole.Tests
                 Assert.Equal(item.SN, Certs(screen, "D2").Single().SN);
 
                 Select(screen, CertNode(screen, "D1", item));
-                Ui.Answer(f => ChooseDomain(f, Certificate.CDOMAIN));
+                Ui.Answer(f =>
+                {
+                    // The domains beside the certificate's own are offered.
+                    Assert.Contains("D2", Ui.Find<ComboBox>(f, "cmbDomain").Items.Cast<string>());
+                    ChooseDomain(f, Certificate.CDOMAIN);
+                });
                 Call(screen, "tsmiMoveDomain_Click");
                 Assert.Null(Tree(screen).Nodes["D1"]);
                 Assert.Equal(item.SN, Certs(screen, Certificate.CDOMAIN).Single().SN);
                 Assert.Empty(Stored("D1"));
                 Assert.Single(Stored(""));
                 Assert.Single(Stored("D2"));
+            });
+        }
+
+        [Fact]
+        public void ListsKeyHoldersByNameAndTheActiveCertificateFirst()
+        {
+            Hsm.Fresh();
+            SPBObject[] two = { Put("D1", Issue("BBBB2222", -1, 365)), Put("D1", Issue("BBBB2222", -1, 365)) };
+            // The later one by name is activated, so only its activation can put it first.
+            SPBObject active = two.OrderBy(x => x.Description, StringComparer.CurrentCulture).Last();
+            HSMDinamo.Instance.SPBActivateCertificate(null, "D1", active.CAId, active.SN, false);
+            SPBObject other = Put("D1", Issue("AAAA1111", -1, 365));
+            HSMDinamo.Instance.SPBActivateCertificate(null, "D1", other.CAId, other.SN, false);
+            Ui.Run(() =>
+            {
+                Certificate screen = Open();
+                var sorter = Tree(screen).TreeViewNodeSorter;
+                TreeNode a = Tree(screen).Nodes["D1"].Nodes["AAAA1111"], b = Tree(screen).Nodes["D1"].Nodes["BBBB2222"];
+                TreeNode on = b.Nodes[active.Description], off = b.Nodes.Cast<TreeNode>().Single(n => n != on);
+                Assert.Equal((-1, 1), (Math.Sign(sorter.Compare(a, b)), Math.Sign(sorter.Compare(b, a))));
+                Assert.Equal((-1, 1), (Math.Sign(sorter.Compare(on, off)), Math.Sign(sorter.Compare(off, on))));
+                Assert.Equal(new[] { a, b }, Tree(screen).Nodes["D1"].Nodes.Cast<TreeNode>());
+                Assert.Equal(new[] { on, off }, b.Nodes.Cast<TreeNode>());
             });
         }
 

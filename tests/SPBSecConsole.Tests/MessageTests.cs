@@ -7,15 +7,15 @@ namespace SPBSecConsole.Tests
 {
     public class MessageTests
     {
-        /// <summary>An institution with its key, a test-CA certificate imported and activated in domain D1.</summary>
-        static SPBObject Party(string ispb, string entity)
+        /// <summary>An institution with its key, a test-CA certificate imported and activated in the domain given (D1).</summary>
+        static SPBObject Party(string ispb, string entity, string domain = "D1")
         {
-            string key = HSMDinamo.Instance.SPBGenerateKey(ispb, "D1", false);
+            string key = HSMDinamo.Instance.SPBGenerateKey(ispb, domain, false);
             byte[] csr = HSMDinamo.Instance.SPBGenerateCSR(key, SPBObject.FormatSubject(ispb, "00001", "01", entity, "Brasilia", "DF"));
             var item = new SPBObject();
             item.LoadX509Certificate(TestCa.Sign(csr, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(365)));
-            HSMDinamo.Instance.SPBImportCertificate(null, "D1", item, false);
-            HSMDinamo.Instance.SPBActivateCertificate(null, "D1", item.CAId, item.SN, false);
+            HSMDinamo.Instance.SPBImportCertificate(null, domain, item, false);
+            HSMDinamo.Instance.SPBActivateCertificate(null, domain, item.CAId, item.SN, false);
             return item;
         }
 
@@ -89,9 +89,15 @@ namespace SPBSecConsole.Tests
         {
             Hsm.Fresh();
             SPBObject a = Party("AAAA0001", "Banco Origem"), b = Party("BBBB0002", "Banco Destino");
+            // Domain D2 holds only a certificate whose key is gone from the HSM.
+            SPBObject c = Party("CCCC0003", "Banco Sem Chave", "D2");
+            HSMDinamo.Instance.DeleteObject(new RSAKey { ObjName = HSMDinamo.Instance.CollectionSPB.First(x => x.SN == c.SN).ObjKeyName }, true);
             Ui.Run(() =>
             {
                 var msg = Open(a, b);
+                Ui.Find<ComboBox>(msg, "cmbDomainDestination").SelectedItem = "D2";
+                Assert.Equal(0, Ui.Find<ComboBox>(msg, "cmbDestination").Items.Count);
+                msg = Open(a, b);
                 var text = Ui.Find<TextBox>(msg, "txtMessage");
                 var result = Ui.Find<TextBox>(msg, "txtResult");
                 text.Text = "Mensagem íntegra";

@@ -198,6 +198,17 @@ namespace SPBSecConsole.Tests
                 Assert.Equal(("ana", 2), (trustee.UserName, trustee.ACL));
                 Assert.Equal("operador", Assert.Single(HSMDinamo.Instance.LoadUserTrusterNamespace("ana")).UserName);
 
+                // A trustee is left out of the list, so its rights are changed by typing its name.
+                Ui.Answer(f =>
+                {
+                    Ui.Find<ComboBox>(f, "cmbUsers").Text = "ana";
+                    Ui.Find<CheckBox>(f, "chkRead").Checked = true;
+                    Ui.Find<CheckBox>(f, "chkUpdate").Checked = true;
+                    Ui.Click(f, "btnOk");
+                });
+                Ui.Call(screen, "btnAddPermission_Click", null, EventArgs.Empty);
+                Assert.Equal(2 | 8, Assert.Single(HSMDinamo.Instance.LoadUserTrusteeNamespace("operador")).ACL);
+
                 var trustees = Ui.Find<ListBox>(screen, "lstTrustees");
                 Assert.True(trustees.Enabled);
                 trustees.SelectedIndex = 0;
