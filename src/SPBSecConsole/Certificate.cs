@@ -266,21 +266,21 @@ namespace SPBSecConsole
 
             if (isNamespace_enable)
             {
-                var namespace1 = entity.Namespace;
+                var namespaceName = entity.Namespace;
 
                 // quando o namespace não existe            
-                if (String.IsNullOrEmpty(namespace1))
+                if (String.IsNullOrEmpty(namespaceName))
                 {
                     // Keys without a namespace go to the logged-in user's namespace.
-                    namespace1 = currentUser.UserName;
+                    namespaceName = currentUser.UserName;
                 }
 
-                tNamespace = tvCertificates.Nodes[namespace1];
+                tNamespace = tvCertificates.Nodes[namespaceName];
 
                 if (tNamespace == null)
                 {
-                    tvCertificates.Nodes.Add(namespace1, namespace1, 0, 0);
-                    tNamespace = tvCertificates.Nodes[namespace1];
+                    tvCertificates.Nodes.Add(namespaceName, namespaceName, 0, 0);
+                    tNamespace = tvCertificates.Nodes[namespaceName];
                 }
 
                 tKeys = tNamespace.Nodes[KEYS];
@@ -373,7 +373,7 @@ namespace SPBSecConsole
             }
         }
 
-        private void DeleteEntity(SPBObject entity2)
+        private void DeleteEntity(SPBObject entity)
         {
             // Removes the selected node, not the node of the argument, so the caller must leave
             // the deleted certificate selected. Each node is detached with its own Remove(), which
@@ -526,56 +526,56 @@ namespace SPBSecConsole
 
             #region Cria entidade caso não exista
 
-            var domain1 = entity.Domain;
+            var domain = entity.Domain;
 
             // Certificates without a domain are grouped under CDOMAIN.
-            if (String.IsNullOrEmpty(domain1))
+            if (String.IsNullOrEmpty(domain))
             {
-                domain1 = Certificate.CDOMAIN;
+                domain = Certificate.CDOMAIN;
             }
 
             // Cria entidade caso não exista
             if (isNamespace_enable) // Configuração com namespace
             {
                 // verifica se existe certificado, separados na sua respectiva Entidades
-                var namespace1 = entity.Namespace;
+                var namespaceName = entity.Namespace;
 
                 // A certificate without a namespace is shown under the logged-in user's namespace.
-                if (String.IsNullOrEmpty(namespace1))
+                if (String.IsNullOrEmpty(namespaceName))
                 {
-                    namespace1 = currentUser.UserName;
+                    namespaceName = currentUser.UserName;
                 }
 
-                tNamespace = tvCertificates.Nodes[namespace1];
+                tNamespace = tvCertificates.Nodes[namespaceName];
                 
                 // Quando o namespace não existe            
                 if (tNamespace == null)
                 {
-                    tvCertificates.Nodes.Add(namespace1, namespace1, 0, 0);
-                    tNamespace = tvCertificates.Nodes[namespace1];
+                    tvCertificates.Nodes.Add(namespaceName, namespaceName, 0, 0);
+                    tNamespace = tvCertificates.Nodes[namespaceName];
                     // Every new namespace gets a keys group, matching the nodes built in
                     // DataRefresh.
                     tNamespace.Nodes.Add(KEYS, KEYS, 0, 0);
                 }
 
-                tDomain = tNamespace.Nodes[domain1];
+                tDomain = tNamespace.Nodes[domain];
 
                 // Quando o domínio não existe na coleção atual
                 if (tDomain == null)
                 {
-                    tNamespace.Nodes.Add(domain1, domain1, 0, 0);
-                    tDomain = tNamespace.Nodes[domain1];
+                    tNamespace.Nodes.Add(domain, domain, 0, 0);
+                    tDomain = tNamespace.Nodes[domain];
                 }
             }
             else
             {
-                tDomain = tvCertificates.Nodes[domain1];
+                tDomain = tvCertificates.Nodes[domain];
 
                 // Quando o domínio não existe na coleção atual
                 if (tDomain == null)
                 {
-                    tvCertificates.Nodes.Add(domain1, domain1, 0, 0);
-                    tDomain = tvCertificates.Nodes[domain1];
+                    tvCertificates.Nodes.Add(domain, domain, 0, 0);
+                    tDomain = tvCertificates.Nodes[domain];
                 }
             }
 
@@ -825,7 +825,7 @@ namespace SPBSecConsole
         /// <summary>
         /// Counts institutions under a domain, looking only at the first certificate child of each.
         /// Only an active first certificate is counted. It is classed as expired, near expiration
-        /// or otherwise in date (icInvalid), in that order of precedence. Example: three
+        /// or otherwise in date (icValid), in that order of precedence. Example: three
         /// institutions whose first certificates are active and expired, active and in date, and
         /// inactive give 2 active, 1 inactive, 1 expired and 1 in date.
         /// </summary>
@@ -834,7 +834,7 @@ namespace SPBSecConsole
             int icActive = 0;
             int icExpired = 0;
             int icNearExpired = 0;
-            int icInvalid = 0;
+            int icValid = 0;
 
             SPBObject spb = null;
 
@@ -864,7 +864,7 @@ namespace SPBSecConsole
                             break;
                         }
 
-                        icInvalid++;
+                        icValid++;
                         break;
                     }
 
@@ -922,11 +922,11 @@ namespace SPBSecConsole
                 rtbDiag.AppendText("\nAtivos por Tipo:\n\n");
 
                 rtbDiag.SelectionBullet = true;
-                if (icInvalid > 0)
+                if (icValid > 0)
                 {
                     rtbDiag.SelectionColor = Color.Blue;
                     rtbDiag.SelectionFont = defaultFont;
-                    rtbDiag.AppendText(String.Format(icInvalid > 1 ? " {0} certificados válidos e que estão dentro do prazo de validade\n" : " {0} certificado válido e que está dentro do prazo de validade\n", icInvalid));
+                    rtbDiag.AppendText(String.Format(icValid > 1 ? " {0} certificados válidos e que estão dentro do prazo de validade\n" : " {0} certificado válido e que está dentro do prazo de validade\n", icValid));
                 }
 
                 if (icNearExpired > 0)
@@ -989,7 +989,7 @@ namespace SPBSecConsole
                 ui.hwndParent = this.Handle;
                 ui.pCertContext = cert.Handle;
                 ui.szTitle = "Informações do Certificado";
-                ui.dwFlags = 0x10 | 0x80 | 0x20000;
+                ui.dwFlags = CertificateAPI.CRYPTUI_DISABLE_ADDTOSTORE | CertificateAPI.CRYPTUI_IGNORE_UNTRUSTED_ROOT | CertificateAPI.CRYPTUI_DISABLE_ISSUERSTATEMENT;
                 ui.nStartPage = 0;
 
                 bool madeChanges = false;
@@ -1696,9 +1696,7 @@ namespace SPBSecConsole
         /// </summary>
         private String GetNamespace(TreeNode tNode)
         {
-            bool isNamespace = isNamespace_enable;
-
-            if (isNamespace)
+            if (isNamespace_enable)
             {
                 if (tNode.Level > 0)                
                     return GetNamespace(tNode.Parent);
