@@ -239,15 +239,15 @@ namespace SPBSecConsole
                             string Pattern_SPBKey = @"\w*\/k_[A-Z0-9]{8}_\w*_[0-9]{14}";
                             string Pattern_SPBCert = @"\w*\/c_[A-Z0-9]{8}_\w*_[0-9]{14}";
 
-                            System.Text.RegularExpressions.Regex regex1 = new System.Text.RegularExpressions.Regex(Pattern_SPBKey);
-                            System.Text.RegularExpressions.Regex regex2 = new System.Text.RegularExpressions.Regex(Pattern_SPBCert);
+                            System.Text.RegularExpressions.Regex regexKey = new System.Text.RegularExpressions.Regex(Pattern_SPBKey);
+                            System.Text.RegularExpressions.Regex regexCert = new System.Text.RegularExpressions.Regex(Pattern_SPBCert);
 
                             api.GetMapInfo(_objName, ref szMap, ref keyType, ref strCipCert, ref attr);                            
 
                             // Skips a map whose key or certificate name does not match the
                             // pattern; an empty name still passes.
-                            if (!String.IsNullOrEmpty(szMap) && !regex1.Match(szMap).Success) { continue; }
-                            if (!String.IsNullOrEmpty(strCipCert) && !regex2.Match(strCipCert).Success) { continue; }
+                            if (!String.IsNullOrEmpty(szMap) && !regexKey.Match(szMap).Success) { continue; }
+                            if (!String.IsNullOrEmpty(strCipCert) && !regexCert.Match(strCipCert).Success) { continue; }
 
                             obj = new SPBObject();
                             obj.ObjName = _objName;

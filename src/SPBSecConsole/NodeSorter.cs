@@ -24,10 +24,10 @@ namespace SPBSecConsole
 
             // Turns the namespace flag into a level offset, so every level test below shifts one
             // deeper when namespaces form the top level.
-            int IsNSEnabled = this.isNamespaceEnabled ? 1 : 0;
+            int levelOffset = this.isNamespaceEnabled ? 1 : 0;
 
             // Coloca os chaves não associadas no final da lista
-            if (tx.Level == IsNSEnabled && tx.Text == "Chaves não associadas")
+            if (tx.Level == levelOffset && tx.Text == "Chaves não associadas")
             {
                 // Returning 1 before any other test keeps the unassigned-keys group last whatever
                 // node it meets.
@@ -35,25 +35,25 @@ namespace SPBSecConsole
             }
 
             // Coloca os chaves não associadas no final da lista
-            if (ty.Level == IsNSEnabled && ty.Text == "Chaves não associadas")
+            if (ty.Level == levelOffset && ty.Text == "Chaves não associadas")
             {
                 return -1;
             }
 
             // Verifica se existe chaveprivada no certificado
-            if (tx.Level == 1 + IsNSEnabled && VerifyPrivateKey(tx.Nodes) && !VerifyPrivateKey(ty.Nodes))
+            if (tx.Level == 1 + levelOffset && VerifyPrivateKey(tx.Nodes) && !VerifyPrivateKey(ty.Nodes))
             {
                 return -1;
             }
 
             // Verifica se existe chaveprivada no certificado
-            if (tx.Level == 1 + IsNSEnabled && VerifyPrivateKey(ty.Nodes) && !VerifyPrivateKey(tx.Nodes))
+            if (tx.Level == 1 + levelOffset && VerifyPrivateKey(ty.Nodes) && !VerifyPrivateKey(tx.Nodes))
             {
                 return 1;
             }
 
             // Quando estiver ativo, posiciona na tela no topo da lista
-            if (tx.Level == 2 + IsNSEnabled && ((SPBObject)tx.Tag).IsActive != ((SPBObject)ty.Tag).IsActive)
+            if (tx.Level == 2 + levelOffset && ((SPBObject)tx.Tag).IsActive != ((SPBObject)ty.Tag).IsActive)
             {
                 return ((SPBObject)tx.Tag).IsActive ? -1 : 1;
             }

@@ -194,8 +194,8 @@ namespace SPBSecConsole
         /// These are refreshed only while the seed is valid hex, and keep the last valid seed's
         /// values otherwise. That is why QR and view re-check the seed before reading them.
         /// </summary>
-        private string txtBase32 = "";
-        private string txtBase64 = "";
+        private string seedBase32 = "";
+        private string seedBase64 = "";
 
         private void txtSeed_TextChanged(object sender, EventArgs e)
         {
@@ -204,8 +204,8 @@ namespace SPBSecConsole
                 try
                 {
                     byte[] bytes = StringToByteArray(txtSeed.Text);
-                    txtBase32 = Base32Encoding.ToString(bytes);
-                    txtBase64 = Convert.ToBase64String(bytes);
+                    seedBase32 = Base32Encoding.ToString(bytes);
+                    seedBase64 = Convert.ToBase64String(bytes);
                 }
                 catch (Exception ex)
                 {
@@ -252,7 +252,7 @@ namespace SPBSecConsole
             // With a time token and step 30, the query holds
             // secret=<Base32>&period=30&algorithm=SHA1&digits=6&issuer=.... Event tokens always
             // get counter=0. The initial time is not in the URI.
-            string otpuri = string.Format("otpauth://{0}/{1}?secret={2}&{3}&algorithm=SHA1&digits=6&issuer=CyvaVio", rbEvent.Checked ? "hotp" : "totp", CurrentUser.UserName, txtBase32, rbEvent.Checked ? "counter=0" : string.Format("period={0}", step));
+            string otpuri = string.Format("otpauth://{0}/{1}?secret={2}&{3}&algorithm=SHA1&digits=6&issuer=CyvaVio", rbEvent.Checked ? "hotp" : "totp", CurrentUser.UserName, seedBase32, rbEvent.Checked ? "counter=0" : string.Format("period={0}", step));
             QRCode qrCode = new QRCode(otpuri);
             qrCode.ShowDialog(this);
         }
@@ -281,7 +281,7 @@ namespace SPBSecConsole
             }
             // Passes the cached encodings from txtSeed_TextChanged, which match the current seed
             // because it was just validated.
-            ViewToken tk = new ViewToken(txtBase32, txtBase64);
+            ViewToken tk = new ViewToken(seedBase32, seedBase64);
             tk.ShowDialog(this);
         }
 

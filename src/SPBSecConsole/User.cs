@@ -195,11 +195,11 @@ namespace SPBSecConsole
         {
             // btnNew is disabled only by btnNew_Click, so while it is enabled this save updates
             // the selected user; while disabled it creates the user typed in txtUser.
-            bool newMode = btnNew.Enabled;
+            bool updateMode = btnNew.Enabled;
             SPBUser user = null;
             try
             {
-                if (newMode)
+                if (updateMode)
                 {
                     user = lvUsuario.SelectedItems[0].Tag as SPBUser;
                     // chkUserToken is enabled only while a token is assigned, so it can only be
@@ -235,7 +235,7 @@ namespace SPBSecConsole
                     user.CanUserAccessRemoteLog = chkRemoteLog.Checked;
                 }
 
-                if (newMode)
+                if (updateMode)
                 {
                     HSMDinamo.Instance.UpdateUser(user);
                     // BlockUser is called only when the checkbox differs from the state already
@@ -281,7 +281,7 @@ namespace SPBSecConsole
                 }
                 btnNew.Enabled = FrmMain.currentUser.CanCreateUser;
                 lvUsuario.Sort();
-                MessageBox.Show(string.Format("Usuário {0} {1}.",user.UserName,newMode ? "atualizado" : "incluído"), "Sucesso", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(string.Format("Usuário {0} {1}.",user.UserName,updateMode ? "atualizado" : "incluído"), "Sucesso", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (SPBSecConsoleException ex)
             {
