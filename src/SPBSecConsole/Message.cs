@@ -260,7 +260,7 @@ namespace SPBSecConsole
         {
             // Hex counts two characters per byte, e.g. "0A1B" gives 2; text counts characters.
             txtSizeEncrypt.Text = string.Format("N. de Bytes: {0}",
-                (isBinary) ? (int)(txtMessage.Text.Trim().Length / 2) : txtMessage.Text.Trim().Length);
+                (isBinary) ? txtMessage.Text.Trim().Length / 2 : txtMessage.Text.Trim().Length);
             // Encoding needs a non-empty message plus both an origin and a destination selected.
             btnEncrypt.Enabled = (txtMessage.Text.Trim().Length > 0) && cmbOrigin.SelectedIndex >= 0 && cmbDestination.SelectedIndex >= 0;
         }
@@ -319,10 +319,10 @@ namespace SPBSecConsole
             txtDestDecrypt.Text = (itemSPBDestination != null) ? string.Format("Destino: {0}", itemSPBDestination.EntityCapitalize) :
                 "Destino: Desconhecida";
             txtSizeDecrypt.Text = string.Format("N. de Bytes: {0}",
-                                    (int)(txtResult.Text.Trim().Length / 2));
+                                    txtResult.Text.Trim().Length / 2);
             // More than 588 bytes are required, i.e. at least 1178 hex characters (589 bytes);
             // exactly 588 bytes stays disabled.
-            btnDecrypt.Enabled = ((int)(txtResult.Text.Trim().Length / 2) > 588) &&
+            btnDecrypt.Enabled = (txtResult.Text.Trim().Length / 2 > 588) &&
                                  (itemSPBDestination != null) &&
                                  (itemSPBOrigin != null) &&
                                  (itemSPBDestination.IsPrivateKeyPresent);

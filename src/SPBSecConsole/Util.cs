@@ -47,7 +47,7 @@ namespace SPBSecConsole
 		/// </summary>
 		public static int GetHexVal(char hex)
 		{
-			return (int)hex - ((hex < ':') ? 48 : 55);
+			return hex - ((hex < ':') ? 48 : 55);
 		}
 
 		/// <summary>
@@ -56,9 +56,8 @@ namespace SPBSecConsole
 		/// </summary>
 		public static string ShowEncMsg(byte[] msgEnc)
 		{
-			int num = msgEnc.Length;
 			StringBuilder stringBuilder = new StringBuilder();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < msgEnc.Length; i++)
 			{
 				stringBuilder.Append(msgEnc[i].ToString("X2"));
 			}
